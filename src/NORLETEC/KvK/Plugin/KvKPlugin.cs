@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using NORLETEC.KvK.Plugin.Logic;
-using Common.Library.Extensions;
 using Common.Library.Models;
 using Common.Library.Plugin;
 using Common.Library.Webservices;
@@ -266,8 +265,7 @@ namespace NORLETEC.KvK.Plugin
             // KvKLogic.
             if (string.IsNullOrEmpty(entityLogicalname) || !(new string[] { "account", "lead" }).Contains(entityLogicalname.ToLowerInvariant()))
             {
-                // This message names the wrong field; the check is on wsnl_inputentitylogicalname.
-                localContext.Trace("wsnl_inputentityid is not a valid guid");
+                localContext.Trace("wsnl_inputentitylogicalname is not account or lead");
                 return;
             }
 
@@ -343,7 +341,7 @@ namespace NORLETEC.KvK.Plugin
             }
             if (string.IsNullOrEmpty(entityLogicalname) || !(new string[] { "account", "lead" }).Contains(entityLogicalname.ToLowerInvariant()))
             {
-                localContext.Trace("wsnl_inputentityid is not a valid guid");
+                localContext.Trace("wsnl_inputentitylogicalname is not account or lead");
                 return;
             }
 

@@ -1,4 +1,3 @@
-using Common.Library.Extensions;
 using Common.Library.Webservices;
 using Microsoft.Xrm.Sdk;
 using Microsoft.Xrm.Sdk.Query;
