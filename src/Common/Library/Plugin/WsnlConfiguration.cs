@@ -38,6 +38,7 @@ namespace Common.Library.Plugin
 							if (s == "username") config.Username = v;
 							else if (s == "password") config.Password = v;
 							else if (s == "webserviceurl") config.WebserviceRPCUrl =  v;
+							else if (s == "webservicesoapurl") config.WebserviceSoapUrl = v;
 							else if (s == "proxyaddress") config.ProxyAddress = v;
 							else if (s == "useproxy") config.UseProxy = v.ToLowerInvariant() == "true" || v == "1";
 						}
@@ -84,6 +85,10 @@ namespace Common.Library.Plugin
 		public string Username { get; set; }
 		public string Password { get; set; }
 		public string WebserviceRPCUrl { get; set; }
+		/// <summary>
+		/// The SOAP client's address; empty keeps the client's own default.
+		/// </summary>
+		public string WebserviceSoapUrl { get; set; }
 		public bool UseProxy { get; set; }
 		public string ProxyAddress { get; set; }
 		/// <summary>

@@ -20,6 +20,11 @@ namespace Common.Library.Webservices
 
         public string Password { get; set; }
 
+        /// <summary>
+        /// The SOAP address to post to; empty keeps the client's own default.
+        /// </summary>
+        public string Url { get; set; }
+
 
         /// <summary>
         /// Builds a new client on each call. The login header uses the current Username and
@@ -31,6 +36,8 @@ namespace Common.Library.Webservices
 
             // Only the login header is sent, and the authenticate header is left null.
             Webservicesnl service = new Webservicesnl() { HeaderLogin = HeaderLoginType, HeaderAuthenticate = null };
+            if (!string.IsNullOrEmpty(Url))
+                service.Url = Url;
 
             return service;
         }

@@ -151,7 +151,7 @@ namespace NORLETEC.KvK.Plugin
             try
             {
                 // Do request
-                var service = new global::KvK.Plugin.Webservices.DutchBusinessWebService(localContext.Configuration.Username, localContext.Configuration.Password);
+                var service = new global::KvK.Plugin.Webservices.DutchBusinessWebService(localContext.Configuration.Username, localContext.Configuration.Password) { Url = localContext.Configuration.WebserviceSoapUrl };
                 localContext.Trace($"initialized service {stopWatch.Elapsed.TotalMilliseconds}ms");
                 stopWatch.Restart();
 
@@ -206,7 +206,7 @@ namespace NORLETEC.KvK.Plugin
             try
             {
                 // Do request
-                var service = new global::KvK.Plugin.Webservices.DutchBusinessWebService(localContext.Configuration.Username, localContext.Configuration.Password);
+                var service = new global::KvK.Plugin.Webservices.DutchBusinessWebService(localContext.Configuration.Username, localContext.Configuration.Password) { Url = localContext.Configuration.WebserviceSoapUrl };
                 localContext.Trace($"initialized service {stopWatch.Elapsed.TotalMilliseconds}ms");
                 stopWatch.Restart();
 
@@ -408,7 +408,7 @@ namespace NORLETEC.KvK.Plugin
             try
             {
                 // Do request
-                var service = new global::KvK.Plugin.Webservices.DutchBusinessWebService(localContext.Configuration.Username, localContext.Configuration.Password);
+                var service = new global::KvK.Plugin.Webservices.DutchBusinessWebService(localContext.Configuration.Username, localContext.Configuration.Password) { Url = localContext.Configuration.WebserviceSoapUrl };
                 localContext.Trace($"initialized service {stopWatch.Elapsed.TotalMilliseconds}ms");
                 stopWatch.Restart();
 
