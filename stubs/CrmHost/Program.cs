@@ -51,7 +51,7 @@ namespace CrmHost
         /// <summary>
         /// Each line after the header holds wsnl_solution,wsnl_name,wsnl_value.
         /// </summary>
-        private static void LoadSettings(IOrganizationService service, string file)
+        public static void LoadSettings(IOrganizationService service, string file)
         {
             foreach (var line in File.ReadAllLines(file).Skip(1).Where(l => l.Trim().Length > 0))
             {
