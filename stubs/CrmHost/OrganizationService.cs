@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using System.Text.RegularExpressions;
+using Common.Library.Logic;
 using Microsoft.Xrm.Sdk;
 using Microsoft.Xrm.Sdk.Query;
 
@@ -23,7 +24,7 @@ namespace CrmHost
 
         public Guid Create(Entity entity)
         {
-            if (entity.LogicalName == Pipeline.EntityLogicalName)
+            if (entity.LogicalName == WsnlCallsLogic.EntityLogicalName)
                 Pipeline.Run(this, "Create", entity, null);
 
             var idAttribute = entity.LogicalName + "id";
@@ -46,7 +47,7 @@ namespace CrmHost
         public void Update(Entity entity)
         {
             var record = Find(entity.LogicalName, entity.Id);
-            if (entity.LogicalName == Pipeline.EntityLogicalName)
+            if (entity.LogicalName == WsnlCallsLogic.EntityLogicalName)
                 Pipeline.Run(this, "Update", entity, Select(record, new ColumnSet(true)));
 
             foreach (var attribute in entity.Attributes)

@@ -10,8 +10,6 @@ namespace CrmHost
 {
     public static class Pipeline
     {
-        public const string EntityLogicalName = "wsnl_calls";
-
         /// <summary>
         /// Runs the registered step on the Target before the caller stores it.
         /// </summary>

@@ -56,12 +56,17 @@ namespace CrmHost
             foreach (var line in File.ReadAllLines(file).Skip(1).Where(l => l.Trim().Length > 0))
             {
                 var columns = line.Split(new[] { ',' }, 3);
-                var setting = new Entity("wsnl_settings");
-                setting["wsnl_solution"] = columns[0].Trim();
-                setting["wsnl_name"] = columns[1].Trim();
-                setting["wsnl_value"] = columns.Length > 2 ? columns[2].Trim() : null;
-                service.Create(setting);
+                AddSetting(service, columns[0].Trim(), columns[1].Trim(), columns.Length > 2 ? columns[2].Trim() : null);
             }
+        }
+
+        public static void AddSetting(IOrganizationService service, string solution, string name, string value)
+        {
+            var setting = new Entity("wsnl_settings");
+            setting["wsnl_solution"] = solution;
+            setting["wsnl_name"] = name;
+            setting["wsnl_value"] = value;
+            service.Create(setting);
         }
 
         private static void Run(IOrganizationService service, string line)

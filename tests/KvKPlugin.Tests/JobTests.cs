@@ -1,12 +1,9 @@
 using System;
-using System.Linq;
-using Common.Library.Logic;
 using Common.Library.Models;
 using Common.Library.Webservices;
 using CrmHost;
 using Microsoft.Xrm.Sdk;
 using Microsoft.Xrm.Sdk.Query;
-using NORLETEC.KvK.Plugin.Logic;
 using Xunit;
 
 namespace KvKPlugin.Tests
@@ -90,8 +87,8 @@ namespace KvKPlugin.Tests
 
             Assert.Equal(id.ToString(), call["wsnl_outputentityid"]);
             Assert.Equal("Bakkerij Van Dijk B.V.", Get("account", id.ToString())["name"]);
-            var update = service.Log.ToString().Split('\n').Single(l => l.StartsWith("updated account"));
-            Assert.Contains(" name,", update);
+            var update = TestHost.UpdatedFields(service, "account");
+            Assert.Contains("name", update);
             Assert.DoesNotContain("telephone1", update);
             Assert.DoesNotContain("websiteurl", update);
         }

@@ -98,7 +98,7 @@ namespace KvKPlugin.Tests
 
             new KvKLogic(TestHost.Tracing, service, dossier, "account").UpdateCrmRecord(id);
 
-            var update = service.Log.ToString().Split('\n').Single(l => l.StartsWith("updated account")).Split(':')[1].Split(',').Select(k => k.Trim()).ToList();
+            var update = TestHost.UpdatedFields(service, "account");
             Assert.Contains("telephone1", update);
             Assert.Contains("wsnl_datum_stop", update);
             Assert.DoesNotContain("name", update);

@@ -1,4 +1,3 @@
-using System.Linq;
 using CrmHost;
 using Microsoft.Xrm.Sdk;
 using Microsoft.Xrm.Sdk.Query;

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -54,13 +56,17 @@ namespace KvKPlugin.Tests
 
         public static void Setting(IOrganizationService service, string solution, string name, string value)
         {
-            if (value == null)
-                return;
-            var setting = new Entity("wsnl_settings");
-            setting["wsnl_solution"] = solution;
-            setting["wsnl_name"] = name;
-            setting["wsnl_value"] = value;
-            service.Create(setting);
+            if (value != null)
+                CrmHost.Program.AddSetting(service, solution, name, value);
+        }
+
+        /// <summary>
+        /// The attributes of the one update of a record of the entity, as the service logged it.
+        /// </summary>
+        public static List<string> UpdatedFields(OrganizationService service, string entityName)
+        {
+            var line = service.Log.ToString().Split('\n').Single(l => l.StartsWith("updated " + entityName));
+            return line.Split(':')[1].Split(',').Select(k => k.Trim()).ToList();
         }
 
         public static Entity Call(string method, string cocNumber, string establishmentNumber, params string[] attributes)
