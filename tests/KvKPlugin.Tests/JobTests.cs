@@ -152,6 +152,7 @@ namespace KvKPlugin.Tests
             Assert.Equal("lead", call["wsnl_outputentitylogicalname"]);
             var lead = offline.Retrieve("lead", new Guid(call.GetAttributeValue<string>("wsnl_outputentityid")), new ColumnSet(true));
             Assert.Equal("Proef B.V.", lead["companyname"]);
+            Assert.Equal("000055555555", lead["wsnl_vestigingsnummer"]);
         }
 
         [Fact]

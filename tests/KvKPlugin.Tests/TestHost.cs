@@ -94,7 +94,7 @@ namespace KvKPlugin.Tests
             {
                 dossier_number = "55555555",
                 trade_name_full = "Proef B.V.",
-                update_info = new DutchBusinessUpdateReference { establishment_number = "000055555555", date_last_update = new DateTime(2024, 1, 2) },
+                establishment_number = "000055555555",
                 trade_names = new[] { "Proef" },
                 establishment_address = new DutchBusinessFormattedAddress
                 {

@@ -188,7 +188,7 @@ namespace NORLETEC.KvK.Plugin.Logic
             SetFieldOnCrmEntity("nummer", Dossier.dossier_number);
             // Assigned directly under this attribute name, not through SetFieldOnCrmEntity.
             newCrmEntity["wsnl_companyinfo"] = "https://company.info/id/" + Dossier.dossier_number;
-            SetFieldOnCrmEntity("vestigingsnummer", Dossier.update_info.establishment_number);
+            SetFieldOnCrmEntity("vestigingsnummer", Dossier.establishment_number);
             SetFieldOnCrmEntity("kamernummer", Dossier.chamber_number);
             SetFieldOnCrmEntity("rsin", Dossier.rsin_number);
             SetFieldOnCrmEntity("nummer_hoofdkantoor", Dossier.main_establishment_number);
