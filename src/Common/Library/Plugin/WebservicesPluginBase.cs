@@ -59,10 +59,10 @@ namespace Common.Library.Plugin
         {
             // Any option value other than the two known ones, or a missing attribute, falls back
             // to v1.
-            var connection = currentCall.GetAttributeValue<OptionSetValue>("wsnl_version");
-            if (connection != null)
+            var versionOption = currentCall.GetAttributeValue<OptionSetValue>("wsnl_version");
+            if (versionOption != null)
             {
-                switch (connection.Value)
+                switch (versionOption.Value)
                 {
                     case 605780001:
                         return eVersion.v1;

@@ -216,8 +216,7 @@ namespace NORLETEC.KvK.Plugin.Logic
         {
             if (Dossier.update_info != null)
             {
-                // The cast lets the nullable DateTime overload be used.
-                SetFieldOnCrmEntity("laatste_update", (DateTime?)Dossier.update_info.date_last_update);
+                SetFieldOnCrmEntity("laatste_update", Dossier.update_info.date_last_update);
             }
             else
             {
@@ -227,8 +226,8 @@ namespace NORLETEC.KvK.Plugin.Logic
 
         private void AddPersonnel()
         {
-            SetFieldOnCrmEntity("personeel", (int?)Dossier.personnel);
-            SetFieldOnCrmEntity("personeel_ci", (int?)Dossier.personnel_ci);
+            SetFieldOnCrmEntity("personeel", Dossier.personnel);
+            SetFieldOnCrmEntity("personeel_ci", Dossier.personnel_ci);
             SetFieldOnCrmEntity("personeel_date", Dossier.personnel_reference_date);
             SetFieldOnCrmEntity("personeel_date_ci", Dossier.personnel_ci_reference_date);
 
@@ -291,7 +290,7 @@ namespace NORLETEC.KvK.Plugin.Logic
             // An unspecified flag is written as null, not false.
             if (Dossier.indication_exportSpecified)
             {
-                SetFieldOnCrmEntity("export_actief", (bool?)Dossier.indication_export);
+                SetFieldOnCrmEntity("export_actief", Dossier.indication_export);
             }
             else
             {
@@ -300,18 +299,18 @@ namespace NORLETEC.KvK.Plugin.Logic
 
             if (Dossier.indication_importSpecified)
             {
-                SetFieldOnCrmEntity("import_actief", (bool?)Dossier.indication_import);
+                SetFieldOnCrmEntity("import_actief", Dossier.indication_import);
             }
             else
             {
                 SetFieldOnCrmEntity("import_actief", (bool?)null);
             }
 
-            SetFieldOnCrmEntity("economisch_actief", (bool?)Dossier.indication_economically_active);
-            SetFieldOnCrmEntity("faillissement", (bool?)Dossier.indication_bankruptcy);
-            SetFieldOnCrmEntity("surseance", (bool?)Dossier.indication_dip);
-            SetFieldOnCrmEntity("geenmailing", (bool?)Dossier.indication_non_mailing);
-            SetFieldOnCrmEntity("is_hoofdkantoor", (bool?)Dossier.indication_main_establishment);
+            SetFieldOnCrmEntity("economisch_actief", Dossier.indication_economically_active);
+            SetFieldOnCrmEntity("faillissement", Dossier.indication_bankruptcy);
+            SetFieldOnCrmEntity("surseance", Dossier.indication_dip);
+            SetFieldOnCrmEntity("geenmailing", Dossier.indication_non_mailing);
+            SetFieldOnCrmEntity("is_hoofdkantoor", Dossier.indication_main_establishment);
         }
 
         private void AddFinancialStatement()
@@ -348,7 +347,7 @@ namespace NORLETEC.KvK.Plugin.Logic
             // An unspecified year reads as 0, so only a year above 1 is written.
             if (summary != null && summary.year > 1)
             {
-                SetFieldOnCrmEntity("annual_financial_summary_year", (int?)summary.year);
+                SetFieldOnCrmEntity("annual_financial_summary_year", summary.year);
             }
             else
             {
@@ -449,7 +448,7 @@ namespace NORLETEC.KvK.Plugin.Logic
             {
                 if (Dossier.structure.number_of_subsidiariesSpecified)
                 {
-                    SetFieldOnCrmEntity("nr_of_subsidiaries", (int?)Dossier.structure.number_of_subsidiaries);
+                    SetFieldOnCrmEntity("nr_of_subsidiaries", Dossier.structure.number_of_subsidiaries);
                 }
                 else
                 {

@@ -48,8 +48,7 @@ namespace NORLETEC.KvK.Plugin.Logic
             // Only the columns that this logic would set are retrieved, which keeps the comparison
             // limited to the VAT fields.
             var columns = new ColumnSet(newCrmEntity.Attributes.Keys.ToArray());
-            Entity origRecord = null;
-            origRecord = (Entity)Service.Retrieve(LogicalName, recordid, columns);
+            Entity origRecord = Service.Retrieve(LogicalName, recordid, columns);
 
             // compare, and make new one
             CompareAndchangeNewAndOriginalEntity(origRecord);
