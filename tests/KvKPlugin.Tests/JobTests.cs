@@ -9,8 +9,8 @@ using Xunit;
 namespace KvKPlugin.Tests
 {
     /// <summary>
-    /// One test a job of JOBS.md: wsnl_calls records created and updated through the CRM stand-in,
-    /// which runs KvKPlugin, against the webservices.nl stand-in.
+    /// One test for each method KvKPlugin runs: wsnl_calls records created and updated through the
+    /// CRM stand-in, which runs KvKPlugin, against the webservices.nl stand-in.
     /// </summary>
     public class JobTests : IClassFixture<ServerFixture>
     {

@@ -12,7 +12,8 @@ using Xunit;
 namespace KvKPlugin.Tests
 {
     /// <summary>
-    /// Jobs 9 to 11 through their public calls, and the rules KvKLogic fills a record by.
+    /// VatNumberLogic, WsnlCallsLogic, WsnlSettingsLogic and KvKLogic.AutoFetchVat through their public
+    /// calls, and the rules KvKLogic fills a record by.
     /// </summary>
     public class LogicTests
     {

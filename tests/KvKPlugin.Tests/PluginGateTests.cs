@@ -6,7 +6,7 @@ using Xunit;
 namespace KvKPlugin.Tests
 {
     /// <summary>
-    /// Job 8: the plug-in's gate and configuration.
+    /// The plug-in's gate and configuration.
     /// </summary>
     public class PluginGateTests
     {
